@@ -68,7 +68,7 @@ namespace CustomCamera.Android
 				//fullscreen
 				Window.AddFlags(WindowManagerFlags.Fullscreen);
 
-				if (_request.Orientation != SurfaceOrientation.Unspecified)
+				if (_request.Orientation != SurfaceOrientation.Auto)
 					RequestedOrientation = _request.Orientation == SurfaceOrientation.Portrait ? global::Android.Content.PM.ScreenOrientation.Portrait : global::Android.Content.PM.ScreenOrientation.Landscape;
 
 				SetContentView(Resource.Layout.CustomCamera);
