@@ -216,6 +216,7 @@ namespace CustomCamera.Android
 
 					//calculate the best picture size
 					_pictureSize = GetBestPictureSize(_previewSize);
+					_surfaceConfiguring = AdjustSurfaceLayoutSize(_previewSize, portrait, width, height);
 				}
 				else
 				{
