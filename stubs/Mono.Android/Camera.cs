@@ -35,7 +35,7 @@ namespace Android.Hardware
 		public static Camera Open(int cameraId)
 		{
 			var hardware = Device.Current.Cameras.ElementAtOrDefault(cameraId);
-			if (hardware == null || hardware.InUse)
+			if (hardware == null || hardware.InUse || hardware.Disabled)
 				throw new Java.Lang.RuntimeException("Fail to connect to camera service");
 
 			hardware.InUse = true;

@@ -45,7 +45,7 @@ namespace Android
 		public List<Camera.Size> PreviewSizes = new List<Camera.Size>(), PictureSizes = new List<Camera.Size>();
 		public List<string> FocusModes = new List<string>(), ColorEffects = new List<string>();
 		public HashSet<(int, int)> FailingPreviewSizes = new HashSet<(int, int)>();
-		public bool InUse;
+		public bool InUse, Disabled;
 		public Camera.Parameters Parameters;
 	}
 }
