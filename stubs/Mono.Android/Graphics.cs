@@ -86,8 +86,8 @@ namespace Android.Graphics
 			if (opts.InJustDecodeBounds)
 				return null;
 
-			var pixels = SKBitmap.Decode(bytes);
-			return new Bitmap(sampleSize == 1 ? pixels : pixels.Resize(new SKImageInfo(opts.OutWidth, opts.OutHeight), new SKSamplingOptions(SKFilterMode.Linear)));
+			var bitmap = new Bitmap(SKBitmap.Decode(bytes));
+			return sampleSize == 1 ? bitmap : Bitmap.CreateScaledBitmap(bitmap, opts.OutWidth, opts.OutHeight, true);
 		}
 	}
 }
