@@ -122,10 +122,26 @@ namespace Android.App
 			if (IsFinishing)
 				return;
 
+			Resume();
+		}
+
+		// the screen comes to the front: it resumes and its surfaces are made
+		internal void Resume()
+		{
 			_resumed = true;
 			OnResume();
 			foreach (var surface in _views.Values.OfType<SurfaceView>())
 				surface.Create();
+		}
+
+		// the screen leaves the front: it pauses and its surfaces go
+		internal void Pause()
+		{
+			if (_resumed)
+				OnPause();
+			_resumed = false;
+			foreach (var surface in _views.Values.OfType<SurfaceView>())
+				surface.Destroy();
 		}
 
 		public void Finish()
@@ -133,11 +149,7 @@ namespace Android.App
 			IsFinishing = true;
 			Device.Current.Post(() =>
 			{
-				if (_resumed)
-					OnPause();
-				_resumed = false;
-				foreach (var surface in _views.Values.OfType<SurfaceView>())
-					surface.Destroy();
+				Pause();
 				Device.Current.Top = _caller;
 				_caller?.OnActivityResult(_requestCode, _resultCode, _resultData);
 			});

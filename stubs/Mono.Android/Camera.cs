@@ -45,7 +45,12 @@ namespace Android.Hardware
 
 		public Parameters GetParameters() => _hardware.Parameters.Copy();
 
-		public void SetParameters(Parameters parameters) => _hardware.Parameters = parameters;
+		public void SetParameters(Parameters parameters)
+		{
+			if (!parameters.SupportedPictureSizes.Any(s => s.Width == parameters.PictureSize.Width && s.Height == parameters.PictureSize.Height))
+				throw new Java.Lang.RuntimeException("setParameters failed");
+			_hardware.Parameters = parameters;
+		}
 
 		public void SetPreviewDisplay(ISurfaceHolder holder) { }
 
@@ -131,7 +136,7 @@ namespace Android.Hardware
 			public IList<Size> SupportedPreviewSizes => _hardware.PreviewSizes.ToList();
 			public IList<Size> SupportedPictureSizes => _hardware.PictureSizes.ToList();
 			public IList<string> SupportedFocusModes => _hardware.FocusModes.ToList();
-			public IList<string> SupportedColorEffects => _hardware.ColorEffects.ToList();
+			public IList<string> SupportedColorEffects => _hardware.ColorEffects.Count > 0 ? _hardware.ColorEffects.ToList() : null;
 			public string FocusMode { get; set; }
 			public string ColorEffect { get; set; } = "none";
 			public ImageFormatType PictureFormat { get; set; }

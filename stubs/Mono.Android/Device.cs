@@ -36,6 +36,11 @@ namespace Android
 		public void Start(Activity activity) => Post(() => activity.Launch(null, 0));
 
 		public void Back() => Top.OnBackPressed();
+
+		// the user switches to another app and then back
+		public void Leave() => Top.Pause();
+
+		public void Return() => Top.Resume();
 	}
 
 	public class CameraHardware

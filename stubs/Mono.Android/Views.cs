@@ -138,16 +138,23 @@ namespace Android.Views
 			var (width, height) = (Width, Height);
 			base.Layout();
 			if (_created && (width, height) != (Width, Height))
-				foreach (var callback in _callbacks)
-					callback.SurfaceChanged(this, Format.Rgb565, Width, Height);
+				Changed();
 		}
 
+		private void Changed()
+		{
+			foreach (var callback in _callbacks)
+				callback.SurfaceChanged(this, Format.Rgb565, Width, Height);
+		}
+
+		// a new surface is always sized once after it is made
 		internal void Create()
 		{
 			_created = true;
 			foreach (var callback in _callbacks)
 				callback.SurfaceCreated(this);
-			Layout();
+			base.Layout();
+			Changed();
 		}
 
 		internal void Destroy()

@@ -35,7 +35,7 @@ namespace Plugin.CustomCamera.Tests
 			camera.FocusModes.Add("continuous-picture");
 			camera.ColorEffects.AddRange(new[] { "negative", "mono" });
 
-			Assert.Equal("preview 1280x960, picture 1280x960, continuous-picture, none, surface 1080x1920, photo 960x1280",
+			Assert.Equal("preview 1280x960, picture 1600x1200, continuous-picture, none, surface 1080x1920, photo 1200x1600",
 				await Shoot(new CameraRequest { ReqWidth = 1280, ReqHeight = 960 }));
 			Assert.Equal("preview 1280x960, picture 1600x1200, continuous-picture, mono, surface 1080x1440, photo 1200x1600 grey",
 				await Shoot(new CameraRequest { LayoutMode = LayoutMode.FitToParent, ColorEffects = new[] { "sepia", "mono" } }));
@@ -43,6 +43,31 @@ namespace Plugin.CustomCamera.Tests
 			camera.FocusModes.Clear();
 			Assert.Equal("preview 1280x960, picture 1600x1200, , none, surface 1440x1920, photo 1200x1600",
 				await Shoot(new CameraRequest { LayoutMode = LayoutMode.NoBlank, ColorEffects = new[] { "sepia" } }));
+
+			camera.ColorEffects.Clear();
+			Assert.Equal("preview 1280x960, picture 1600x1200, , none, surface 1440x1920, photo 1200x1600",
+				await Shoot(new CameraRequest { LayoutMode = LayoutMode.NoBlank, ColorEffects = new[] { "mono" } }));
+		}
+
+		[Fact]
+		public async Task LeavingTheScreenReleasesTheCameraAndComingBackOpensItAgain()
+		{
+			var photo = GetPhoto(new CameraRequest());
+			Device.Current.Leave();
+			Assert.False(Device.Current.Cameras[0].InUse);
+
+			Device.Current.Return();
+			ShootButton.PerformClick();
+			Device.Current.Run();
+			using (var bitmap = Read(await photo))
+				Assert.Equal((1080, 1920), (bitmap.Width, bitmap.Height));
+
+			photo = GetPhoto(new CameraRequest());
+			Device.Current.Leave();
+			Device.Current.Cameras[0].InUse = true;
+			Device.Current.Return();
+			Device.Current.Run();
+			Assert.Equal(CameraErrorType.CameraOpenError, (await Assert.ThrowsAsync<CameraException>(() => photo)).ErrorType);
 		}
 
 		[Fact]

@@ -2,7 +2,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Android;
 using Android.Content.PM;
-using Android.Hardware;
 using CustomCamera.Android;
 using Xunit;
 
@@ -45,9 +44,7 @@ namespace Plugin.CustomCamera.Tests
 			await Fails(CameraErrorType.CameraOpenError, "Fail to connect to camera service");
 
 			Device.Current.Cameras[0].InUse = false;
-			// sizes of the screen's aspect, so that the surface is not resized as the code drops them
-			Device.Current.Cameras[0].PreviewSizes[1] = new Camera.Size(1280, 720);
-			Device.Current.Cameras[0].FailingPreviewSizes.UnionWith(new[] { (1920, 1080), (1280, 720) });
+			Device.Current.Cameras[0].FailingPreviewSizes.UnionWith(new[] { (1920, 1080), (1280, 960) });
 			await Fails(CameraErrorType.PreviewSizeError, "Gave up starting preview");
 
 			Device.Current.Cameras[0].FailingPreviewSizes.Clear();

@@ -140,6 +140,7 @@ namespace CustomCamera.Android
 
 			_surface.Holder.RemoveCallback(this);
 			_shootButton.Click -= ShootButtonOnClick;
+			ReleaseCamera();
 		}
 
 		private void FinishWithResult()
@@ -168,8 +169,8 @@ namespace CustomCamera.Android
 
 		public void SurfaceCreated(ISurfaceHolder holder)
 		{
-			if (_camera == null)
-				OpenCamera();
+			if (_camera == null && !OpenCamera())
+				return;
 
 			try
 			{
@@ -184,6 +185,9 @@ namespace CustomCamera.Android
 
 		public void SurfaceChanged(ISurfaceHolder holder, global::Android.Graphics.Format format, int width, int height)
 		{
+			if (_camera == null)
+				return;
+
 			_surfaceChangedCount++;
 
 			_camera.StopPreview();
@@ -221,7 +225,7 @@ namespace CustomCamera.Android
 				else
 				{
 					//if the supported size is found, the aspect ratio is right
-					_pictureSize = _previewSize;
+					_pictureSize = GetBestPictureSize(_previewSize);
 
 					// handover to next surfaceChanged call
 					_surfaceConfiguring = false;
@@ -241,7 +245,7 @@ namespace CustomCamera.Android
 				parameters.FocusMode = "continuous-picture";
 			}
 
-			if (_request.ColorEffects != null)
+			if (_request.ColorEffects != null && parameters.SupportedColorEffects != null)
 			{
 				var supportedEffects = parameters.SupportedColorEffects.ToList();
 				var effect = _request.ColorEffects.FirstOrDefault(x => supportedEffects.Contains(x));
