@@ -413,7 +413,7 @@ namespace CustomCamera.Android
 			float ratio;
 
 			// cropCenter
-			ratio = (int)_request.LayoutMode == 0 ? (factorH < factorW ? factorH : factorW) : (factorH < factorW ? factorW : factorH);
+			ratio = _request.LayoutMode == LayoutMode.FitToParent ? (factorH < factorW ? factorH : factorW) : (factorH < factorW ? factorW : factorH);
 
 			var layoutParams = (FrameLayout.LayoutParams)_surface.LayoutParameters;
 
@@ -645,9 +645,9 @@ namespace CustomCamera.Android
 			if (!Directory.Exists(mediaStorageDir))
 				Directory.CreateDirectory(mediaStorageDir);
 
-			var time = string.Format("{0}.jpg", System.Guid.NewGuid());
+			var fileName = string.Format("{0}.jpg", System.Guid.NewGuid());
 
-			return Path.Combine(mediaStorageDir, time);
+			return Path.Combine(mediaStorageDir, fileName);
 		}
 
 		private (int rotation, bool flip) GetDisplayRotationFix()
