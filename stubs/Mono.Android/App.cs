@@ -269,6 +269,7 @@ namespace Android.OS
 
 	public enum BuildVersionCodes
 	{
+		Gingerbread = 9,
 		M = 23
 	}
 

@@ -73,7 +73,7 @@ namespace CustomCamera.Android
 				var context = global::Android.App.Application.Context;
 				var isCameraAvailable = context.PackageManager.HasSystemFeature(global::Android.Content.PM.PackageManager.FeatureCamera);
 
-				if ((int)global::Android.OS.Build.VERSION.SdkInt >= 9)
+				if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Gingerbread)
 					isCameraAvailable |= context.PackageManager.HasSystemFeature(global::Android.Content.PM.PackageManager.FeatureCameraFront);
 
 				return isCameraAvailable;
